@@ -10,7 +10,7 @@ namespace SYBEDOR.L4.NetMQ.Encryption
 	public static class EncryptionUtils
 	{
 		//methods
-		public static byte[] Encrypt(byte[] bytesToEncrypt, string password)
+		public static byte[] Encrypt(this byte[] bytesToEncrypt, string password)
 		{
 			//setup variables  
 			byte[] encryptedBytes;
@@ -43,7 +43,7 @@ namespace SYBEDOR.L4.NetMQ.Encryption
 			return encryptedBytes;
 		}
 
-		public static byte[] Decrypt(byte[] bytesToDecrypt, string password)
+		public static byte[] Decrypt(this byte[] bytesToDecrypt, string password)
 		{
 			(byte[] LenK, byte[] rest) = bytesToDecrypt.Shift(4);
 			(byte[] SALT, byte[] encryptedSource) = rest.Shift(16);
@@ -59,7 +59,12 @@ namespace SYBEDOR.L4.NetMQ.Encryption
 				{
 					using (CryptoStream cs = new CryptoStream(MS, AES.CreateDecryptor(key, IV), CryptoStreamMode.Read))
 					{
-						cs.Read(encryptedSource, 0, lenValue);
+						// A read may return fewer bytes than asked, so read until lenValue bytes are in.
+						int read = 0, count;
+						while (read < lenValue && (count = cs.Read(encryptedSource, read, lenValue - read)) > 0)
+						{
+							read += count;
+						}
 
 						return MS.ToArray().Take(lenValue).ToArray();
 					}

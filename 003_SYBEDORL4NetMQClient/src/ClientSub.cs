@@ -230,17 +230,16 @@ namespace SYBEDOR.L4.NetMQ.Client
         /// <summary>
         /// Add the received event positively to the "EventHandlerList Events" NetMQ event pool.
         /// </summary>
+        /// <param name="roomTopic">Received room+topic, the key the handlers were bound under.</param>
         /// <param name="topic">Event topic.</param>
         /// <param name="data">Event message.</param>
-        private void OnEvent(string topic, byte[] data)
+        private void OnEvent(string roomTopic, string topic, byte[] data)
         {
             // Verify that the topic is not empty and the data is not null.
             if (topic == "" || data == null) { return; }
 
-            // Messages are looked up by topic only, with the room already stripped. Handlers bound
-            // to a custom room are keyed by their room+topic, so they match here only when that
-            // string happens to equal the received suffix.
-            if (EventKeyStorage.TryGetValue(topic, out object key))
+            // Handlers are keyed by room+topic, own room and custom rooms alike.
+            if (EventKeyStorage.TryGetValue(roomTopic, out object key))
             {
                 // DynamicInvoke calls every handler in the combined delegate. An exception in one
                 // handler stops the rest.
@@ -289,7 +288,7 @@ namespace SYBEDOR.L4.NetMQ.Client
             // without encryption produces bytes that Decrypt must cope with.
             byte[] data = CommunicationsEncrypted ? msgData.Decrypt(EncryptionPassword) : msgData;
 
-            OnEvent(msgTopicCut, data);
+            OnEvent(msgTopic, msgTopicCut, data);
         }
 
         /// <summary>

@@ -30,6 +30,11 @@ namespace SYBEDOR.L4.NetMQ.Client
         private readonly ClientPub Publisher;
 
         /// <summary>
+        /// Address CheckIfWifi connects to in order to find the local address the system routes from.
+        /// </summary>
+        public static string CheckIfWifiAddress = "8.8.8.8";
+
+        /// <summary>
         /// Subscriber Constructor.
         /// </summary>
         /// <param name="parameters">Needed parameters for Subscriber.</param>
@@ -178,7 +183,7 @@ namespace SYBEDOR.L4.NetMQ.Client
                 {
                     // The destination is only used to pick the outbound interface. When no route
                     // exists, Connect throws and the catch returns false.
-                    socket.Connect("8.8.8.8", 65530);
+                    socket.Connect(CheckIfWifiAddress, 65530);
                     bool result = true;
 
                     // Check for specific ip setting.
