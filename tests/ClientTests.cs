@@ -96,6 +96,18 @@ namespace SYBEDOR.L4.NetMQ.Tests
                 byte[] data = inbox.Items.First().Data;
                 Assert.Equal(Utils.Serialize(message), data);
                 Assert.Equal(1.5f, Utils.Deserialize<HiResPositionMessage>(data).X);
+
+                // A payload that does not decrypt is dropped, and the subscriber goes on listening.
+                using (var plain = new NetMQClient(
+                    new SubscriberParams("127.0.0.1", broker.PubPort, "RoomA"),
+                    new PublisherParams("127.0.0.1", broker.SubPort, "RoomA")))
+                {
+                    var seen = new Inbox();
+                    plain.Bind("pos", seen.Handler);
+                    Assert.True(TestBroker.WaitUntil(() => seen.Count("plain") > 0, () => plain.Send("pos", Bytes("plain"))));
+                    int before = inbox.Items.Count;
+                    Assert.True(TestBroker.WaitUntil(() => inbox.Items.Count > before, () => pub.SendGeneric("pos", message)));
+                }
             }
         }
 

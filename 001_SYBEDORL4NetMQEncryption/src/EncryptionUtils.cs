@@ -59,14 +59,16 @@ namespace SYBEDOR.L4.NetMQ.Encryption
 				{
 					using (CryptoStream cs = new CryptoStream(MS, AES.CreateDecryptor(key, IV), CryptoStreamMode.Read))
 					{
-						// A read may return fewer bytes than asked, so read until lenValue bytes are in.
+						// A read may return fewer bytes than asked, so read until lenValue bytes are in,
+						// into a buffer of their own, and return only the bytes read.
+						byte[] decryptedBytes = new byte[encryptedSource.Length];
 						int read = 0, count;
-						while (read < lenValue && (count = cs.Read(encryptedSource, read, lenValue - read)) > 0)
+						while (read < lenValue && (count = cs.Read(decryptedBytes, read, lenValue - read)) > 0)
 						{
 							read += count;
 						}
 
-						return MS.ToArray().Take(lenValue).ToArray();
+						return decryptedBytes.Take(read).ToArray();
 					}
 				}
 			}

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using NetMQ;
 using NetMQ.Sockets;
 
@@ -8,7 +9,9 @@ namespace SYBEDOR.L4.NetMQ.Core
     {
         private readonly string _subscriberURL;
         private readonly SubscriberSocket _subscriberSocket;
-        private INetMQPoller poller;
+        private NetMQPoller poller;
+        private readonly object _pollerLock = new object();
+        private bool _polling;
 
         public event EventHandler<NetMQSocketEventArgs> MessageReceived;
 
@@ -25,13 +28,19 @@ namespace SYBEDOR.L4.NetMQ.Core
         /// </summary>
         public void Subscribe(string topic)
         {
-            _subscriberSocket.Subscribe(topic);
+            OnSocketThread(() => _subscriberSocket.Subscribe(topic));
         }
 
         public void Listen()
         {
-            // Run blocks the calling thread until StopPolling or Dispose stops the poller.
-            poller = new NetMQPoller { _subscriberSocket };
+            // Run blocks the calling thread until StopPolling or Dispose stops the poller. The
+            // poller of an earlier Listen has stopped, and is disposed here.
+            lock (_pollerLock)
+            {
+                poller?.Dispose();
+                poller = new NetMQPoller { _subscriberSocket };
+                _polling = true;
+            }
             poller.Run();
         }
 
@@ -39,13 +48,36 @@ namespace SYBEDOR.L4.NetMQ.Core
         {
             // Throws if Listen has not been called, since poller is still null.
             poller.Stop();
+            lock (_pollerLock)
+            {
+                _polling = false;
+            }
         }
         
         public void UnSubscribe(string topic)
         {
             if (_subscriberSocket != null && !_subscriberSocket.IsDisposed)
             {
-                _subscriberSocket.Unsubscribe(topic);
+                OnSocketThread(() => _subscriberSocket.Unsubscribe(topic));
+            }
+        }
+
+        /// <summary>
+        /// The socket is not thread-safe: while Listen polls it, the action is queued to the
+        /// poller's thread, which runs it once polling starts; else it runs on the caller's thread.
+        /// </summary>
+        private void OnSocketThread(Action action)
+        {
+            lock (_pollerLock)
+            {
+                if (_polling)
+                {
+                    new Task(action).Start(poller);
+                }
+                else
+                {
+                    action();
+                }
             }
         }
 
@@ -62,9 +94,12 @@ namespace SYBEDOR.L4.NetMQ.Core
         {
             if (_subscriberSocket != null)
             {
-                // Stop the poller before disposing the socket it polls.
+                // Stop and dispose the poller before disposing the socket it polls. A poller
+                // cannot be disposed on its own thread, where a handler may call this.
                 if (poller != null && poller.IsRunning)
                     poller.Stop();
+                if (poller != null && !poller.CanExecuteTaskInline)
+                    poller.Dispose();
                 _subscriberSocket.ReceiveReady -= SubSocket_ReceiveReady;
                 _subscriberSocket?.Dispose();
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
@@ -21,7 +22,8 @@ namespace SYBEDOR.L4.NetMQ.Client
 
         /// <summary>
         /// Maps the joined room+topic string to the key object used in Events. Entries are never
-        /// removed, even after their last handler is unbound.
+        /// removed, even after their last handler is unbound. Concurrent, as Bind and Unbind run on
+        /// the caller's thread while OnEvent reads it on the poller's.
         /// </summary>
         private IDictionary<string, object> EventKeyStorage;
         private EventHandlerList Events;
@@ -41,7 +43,7 @@ namespace SYBEDOR.L4.NetMQ.Client
         public ClientSub(SubscriberParams parameters)
         {
             ConnectionParameters = parameters;
-            EventKeyStorage = new Dictionary<string, object>();
+            EventKeyStorage = new ConcurrentDictionary<string, object>();
             Events = new EventHandlerList();
 
             InitSubscriber();
@@ -284,9 +286,18 @@ namespace SYBEDOR.L4.NetMQ.Client
 
             // Convert the second message to a byte array.
             byte[] msgData = netMqMsg[1].ToByteArray(false);
-            // Decryption uses this subscriber's password. A sender with a different password or
-            // without encryption produces bytes that Decrypt must cope with.
-            byte[] data = CommunicationsEncrypted ? msgData.Decrypt(EncryptionPassword) : msgData;
+            // Decryption uses this subscriber's password. Decrypt throws on bytes it cannot read,
+            // such as a sender's without encryption; such a message is dropped, so that the
+            // exception does not end the poller and with it all listening.
+            byte[] data;
+            try
+            {
+                data = CommunicationsEncrypted ? msgData.Decrypt(EncryptionPassword) : msgData;
+            }
+            catch (Exception)
+            {
+                return;
+            }
 
             OnEvent(msgTopic, msgTopicCut, data);
         }
