@@ -34,10 +34,10 @@ namespace SYBEDOR.L4.NetMQ.Encryption
 			}
 
 			//prepend the original length and the salt to the encrypted bytes
-			byte[] LenK = BitConverter.GetBytes(Convert.ToInt32(bytesToEncrypt.Length));
+			byte[] lengthBytes = BitConverter.GetBytes(bytesToEncrypt.Length);
 
 			encryptedBytes = encryptedBytes.Prepend(SALT);
-			encryptedBytes = encryptedBytes.Prepend(LenK);
+			encryptedBytes = encryptedBytes.Prepend(lengthBytes);
 
 			//return encrypted bytes  
 			return encryptedBytes;
@@ -45,10 +45,10 @@ namespace SYBEDOR.L4.NetMQ.Encryption
 
 		public static byte[] Decrypt(this byte[] bytesToDecrypt, string password)
 		{
-			(byte[] LenK, byte[] rest) = bytesToDecrypt.Shift(4);
+			(byte[] lengthBytes, byte[] rest) = bytesToDecrypt.Shift(4);
 			(byte[] SALT, byte[] encryptedSource) = rest.Shift(16);
 
-			int lenValue = BitConverter.ToInt32(LenK, 0);
+			int lenValue = BitConverter.ToInt32(lengthBytes, 0);
 			var keys = new Rfc2898DeriveBytes(password, SALT);
 			byte[] key = keys.GetBytes(16);
 			byte[] IV = keys.GetBytes(16);

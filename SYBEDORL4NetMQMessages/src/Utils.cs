@@ -15,9 +15,9 @@ namespace SYBEDOR.L4.NetMQ.Messages
 
         public static byte[] Serialize<T>(T message) where T : Message
         {
-            // The object cast serializes the runtime type, so derived fields are included even
-            // when T is a base type.
-            var data = JsonConvert.SerializeObject((object)message);
+            // SerializeObject writes the runtime type, so derived fields are included even when T
+            // is a base type.
+            var data = JsonConvert.SerializeObject(message);
             return Encoding.UTF8.GetBytes(data);
         }
     }
