@@ -166,7 +166,7 @@ namespace SYBEDOR.L4.NetMQ.Client
             // all removed, because EventKeyStorage is never pruned.
             foreach (var key in EventKeyStorage)
             {
-                Subscriber?.Subscribe(key.Key);
+                Subscriber.Subscribe(key.Key);
             }
 
             return true;
@@ -312,9 +312,7 @@ namespace SYBEDOR.L4.NetMQ.Client
             {
                 // Remove the callback to not get memory leak.
                 Subscriber.MessageReceived -= SubscriberReceive;
-                // The null-conditional here is redundant, because the enclosing check already
-                // ensures Subscriber is not null.
-                Subscriber?.Dispose();
+                Subscriber.Dispose();
                 Subscriber = null;
             }
 

@@ -101,7 +101,7 @@ namespace SYBEDOR.L4.NetMQ.Core
                 if (poller != null && !poller.CanExecuteTaskInline)
                     poller.Dispose();
                 _subscriberSocket.ReceiveReady -= SubSocket_ReceiveReady;
-                _subscriberSocket?.Dispose();
+                _subscriberSocket.Dispose();
             }
         }
     }
